@@ -32,13 +32,13 @@ namespace PictureSlider
 
             //Detect Input.
             if (Input.IsMenuDown(ControllingPlayer))
-                move = Directions.Up;
+                move = PictureSlider.Directions.Up;
             else if (Input.IsMenuLeft(ControllingPlayer))
-                move = Directions.Right;
+                move = PictureSlider.Directions.Right;
             else if (Input.IsMenuRight(ControllingPlayer))
-                move = Directions.Left;
+                move = PictureSlider.Directions.Left;
             else if (Input.IsMenuUp(ControllingPlayer))
-                move = Directions.Down;
+                move = PictureSlider.Directions.Down;
 
             return move;
         }

@@ -68,9 +68,9 @@ namespace PictureSlider
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             spriteBatch.Begin();
-            spriteBatch.DrawString(ScreenManager.Font, logoText1, textPosition1, new Color(255, 255, 255, TransitionAlpha));
-            spriteBatch.DrawString(ScreenManager.Font, logoText2, textPosition2, new Color(255, 255, 255, TransitionAlpha));
-            spriteBatch.Draw(qualeLiaLogo, logoPosition, new Color(255, 255, 255, TransitionAlpha));
+            spriteBatch.DrawString(ScreenManager.Font, logoText1, textPosition1, new Color(255, 255, 255, (int)TransitionAlpha));
+            spriteBatch.DrawString(ScreenManager.Font, logoText2, textPosition2, new Color(255, 255, 255, (int)TransitionAlpha));
+            spriteBatch.Draw(qualeLiaLogo, logoPosition, new Color(255, 255, 255, (int)TransitionAlpha));
             spriteBatch.End();
         }
 

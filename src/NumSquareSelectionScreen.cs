@@ -92,7 +92,7 @@ namespace PictureSlider
         {
             // One gap per column, so the total drawn size grows with the grid, e.g. a 5x5 grid
             // adds 5 * GAP_SIZE each way.
-            gapTotal = PictureSlider.GAP_SIZE * currentSize;
+            gapTotal = PicturePiece.GAP_SIZE * currentSize;
             dividedPictureSize = picture.Size + new Vector2(gapTotal, gapTotal);
             pictureOrigin = ScreenManager.ScreenCenter - dividedPictureSize / 2;
             // Moves the preview down and right of centre to leave room for the labels on the left.

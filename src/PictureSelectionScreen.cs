@@ -599,7 +599,7 @@ namespace PictureSlider
 	    	var selectedPic = thumbnails[selectedPictureIndex];
             // BackToFront sorting is what makes the per-sprite layer depths below decide overlap
             // order.
-            thumbnailSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            thumbnailSpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             foreach (var pic in thumbnails)
             {
                 if (pic.Visible)
