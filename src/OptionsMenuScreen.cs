@@ -30,6 +30,7 @@ namespace PictureSlider {
             SetMenuEntryText();
 
             //Přidat položky do jídelníčku.
+            MenuEntries.Add(shareHighScoresOnlineMenuEntry);
             MenuEntries.Add(
                 new MenuEntry(
                     "Sound & Music",

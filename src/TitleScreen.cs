@@ -127,7 +127,10 @@ namespace PictureSlider
                     // data is in place before it is used.
                     loadingScreen.Exited += (sender, e) =>
                     {
-                        QuitScreen();
+                        if (loadedPlayerData)
+                            QuitScreen();
+                        else
+                            AskAboutSharingHighScores();
                     };
                     ScreenManager.AddScreen(loadingScreen, newControllingPlayer);
                 }
