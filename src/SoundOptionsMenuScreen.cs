@@ -55,13 +55,9 @@ namespace PictureSlider
                 VolumeMenuEntry volumeMenuEntry = SelectedMenuEntry as VolumeMenuEntry;
                 if (volumeMenuEntry != null)
                 {
-                    // Subtracting through the setter first and clamping afterwards keeps the
-                    // stored volume in 0..1; steps of 0.1 can land just off zero, which the clamp
-                    // only catches when it goes negative.
-                    if ((volumeMenuEntry.Volume -= .1f) < 0f)
-                    {
-                        volumeMenuEntry.Volume = 0f;
-                    }
+                    // Clamped before it reaches the setter: the audio category refuses a volume
+                    // below zero, and steps of 0.1 can land just off zero.
+                    volumeMenuEntry.Volume = Math.Max(volumeMenuEntry.Volume - .1f, 0f);
                 }
             }
             else if (input.IsMenuRight(ControllingPlayer))
@@ -69,8 +65,8 @@ namespace PictureSlider
                 VolumeMenuEntry volumeMenuEntry = SelectedMenuEntry as VolumeMenuEntry;
                 if (volumeMenuEntry != null)
                 {
-                    // Same pattern upward: the setter receives the raw sum, then the clamp writes
-                    // 1 back when it overshoots.
+                    // Upward the setter receives the raw sum, then the clamp writes 1 back when it
+                    // overshoots.
                     if ((volumeMenuEntry.Volume += .1f) > 1f)
                     {
                         volumeMenuEntry.Volume = 1f;
