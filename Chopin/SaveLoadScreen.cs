@@ -32,8 +32,8 @@ namespace Chopin
         {
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
-            // Starts on the first update, once the screen is on the stack and has been drawn.
-            if (!started)
+            // Starts once the screen is fully on, so that its title and message have been seen.
+            if (!started && ScreenState == ScreenState.Active)
             {
                 started = true;
 
@@ -60,6 +60,8 @@ namespace Chopin
             SpriteFont font = ScreenManager.Font;
             Vector2 center = ScreenManager.ScreenCenter;
             Color color = Color.White * (TransitionAlpha / 255f);
+
+            ScreenManager.FadeBackBufferToBlack((byte)(TransitionAlpha * 2 / 3));
 
             Vector2 messageSize = font.MeasureString(message);
             int width = (int)Math.Max(messageSize.X, font.MeasureString(title).X) + 64;
