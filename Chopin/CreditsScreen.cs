@@ -33,6 +33,7 @@ namespace Chopin
         ContentManager content;
         SpriteFont font;
         Dictionary<int, Texture2D> images = new Dictionary<int, Texture2D>();
+        float creditsHeight;
         float scrollOffset;
 
         public CreditsScreen(CreditLine[] creditLines, string fontName, string imagesName, string musicCueName)
@@ -60,6 +61,7 @@ namespace Chopin
                 {
                     images[line.ImageIndex] = content.Load<Texture2D>(imagesName + "\\" + line.ImageIndex);
                 }
+                creditsHeight += GetHeight(line);
             }
         }
 
@@ -87,7 +89,7 @@ namespace Chopin
 
                 // The lines start below the bottom edge; they are gone once they have scrolled
                 // the viewport's height and their own.
-                if (scrollOffset > ScreenManager.GraphicsDevice.Viewport.Height + GetHeight())
+                if (scrollOffset > ScreenManager.GraphicsDevice.Viewport.Height + creditsHeight)
                 {
                     ExitScreen();
                 }
@@ -116,16 +118,6 @@ namespace Chopin
                 y += GetHeight(line);
             }
             spriteBatch.End();
-        }
-
-        float GetHeight()
-        {
-            float height = 0;
-            foreach (CreditLine line in creditLines)
-            {
-                height += GetHeight(line);
-            }
-            return height;
         }
 
         float GetHeight(CreditLine line)
