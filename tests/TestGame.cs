@@ -64,7 +64,9 @@ namespace PictureSlider.Tests
 
             StorageDevice.RootPath = storageFolder ?? Path.Combine(Path.GetTempPath(), "PictureSliderTests", Guid.NewGuid().ToString());
 
-            TestGame game = new TestGame { StorageFolder = StorageDevice.RootPath };
+            // The one real frame that starts the game then runs a single, short update, however
+            // slow the machine; every later frame is stepped with chosen time.
+            TestGame game = new TestGame { StorageFolder = StorageDevice.RootPath, IsFixedTimeStep = false };
             Console.SetOut(game.Printed);
             game.RunOneFrame();
             return game;
