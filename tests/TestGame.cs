@@ -61,6 +61,16 @@ namespace PictureSlider.Tests
             FieldInfo soundSystemState = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
             soundSystemState.SetValue(null, Enum.ToObject(soundSystemState.FieldType, 0));
             SoundEffect.Initialize();
+            // The sounds that earlier games left in SoundEffect's pool belong to the sound system
+            // that went with them, and would share the new one's source numbers: stop them while
+            // nothing plays yet, and let them go.
+            Type pool = typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.SoundEffectInstancePool");
+            foreach (string name in new[] { "_playingInstances", "_pooledInstances" })
+            {
+                List<SoundEffectInstance> instances = (List<SoundEffectInstance>)StaticField(pool, name);
+                instances.ForEach(instance => instance.Stop());
+                instances.Clear();
+            }
 
             StorageDevice.RootPath = storageFolder ?? Path.Combine(Path.GetTempPath(), "PictureSliderTests", Guid.NewGuid().ToString());
 
@@ -129,6 +139,8 @@ namespace PictureSlider.Tests
                 TimeSpan elapsed = TimeSpan.FromSeconds(FrameSeconds);
                 totalTime += elapsed;
                 GameTime gameTime = new GameTime(totalTime, elapsed);
+                // As the game's own loop does: finished sounds go back to the pool.
+                FrameworkDispatcher.Update();
                 Update(gameTime);
                 Draw(gameTime);
             }
