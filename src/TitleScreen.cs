@@ -227,7 +227,7 @@ namespace PictureSlider
                                 QuitScreen();
                             };
 
-                            ScreenManager.AddScreen(screen, ControllingPlayer);
+                            ScreenManager.AddScreen(screen, newControllingPlayer);
 
                         },
                         null);
