@@ -119,9 +119,7 @@ namespace PictureSlider
 
             if (IsActive)
             {
-                // Milliseconds is only the 0..999 component of the elapsed time, converted here to
-                // seconds.
-                pictureSlider.Update(gameTime.ElapsedGameTime.Milliseconds / 1000f);
+                pictureSlider.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
             }
         }
 

@@ -307,7 +307,7 @@ namespace PictureSlider
 		    
     			// Accumulated in milliseconds and compared against 500 in HandleInput, so the
     			// selection changes at most about twice a second.
-    			shiftTimeElapsed += gameTime.ElapsedGameTime.Milliseconds;
+    			shiftTimeElapsed += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
             }
 		}
 
