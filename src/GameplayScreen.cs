@@ -250,8 +250,8 @@ namespace PictureSlider
                 pictureIndex,
                 new Vector2(titleColumn, row), color);
 
-            // Skips two lines: personal best is line two and overall best is line three, and the
-            // labels end without a newline after the third.
+            // Skips two lines, past the Overall Best label, to the holder's name on the fourth line:
+            // the overall best is drawn beside it, as on the difficulty screen.
             row += gameFont.LineSpacing * 2;
 
             highScoreData.BestTimes.DisplayTime(
