@@ -194,7 +194,7 @@ namespace PictureSlider
                             if (pieceToMove != null)
                             {
                                 MovePiece(pieceToMove, pieceCoordToMove);
-                                eventingComponent.TriggerEvent("Events.PuzzlePieceMoved");
+                                eventingComponent.TriggerEvent(Events.PuzzlePieceMoved);
 
                                 readyForInput = false;
                             }
@@ -248,7 +248,7 @@ namespace PictureSlider
                     lastPieceMoved = randomPiece;
                 }
             }
-            eventingComponent.TriggerEvent("Events.PuzzleShuffled");
+            eventingComponent.TriggerEvent(Events.PuzzleShuffled);
 
             // Clears the moves the shuffle added to MoveCount through MovePiece.
             MoveCount = 0;

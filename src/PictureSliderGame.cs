@@ -49,9 +49,9 @@ namespace PictureSlider
                 (object sender, EventArgs e) => this.GetService<SoundBank>().PlayCue("MenuSelect"));
             eventingComponent.RegisterForEvent("StandardEvents.MenuBack",
                 (object sender, EventArgs e) => this.GetService<SoundBank>().PlayCue("MenuBack"));
-            eventingComponent.RegisterForEvent("Events.PuzzleShuffled",
+            eventingComponent.RegisterForEvent(Events.PuzzleShuffled,
                 (object sender, EventArgs e) => this.GetService<SoundBank>().PlayCue("Shuffle"));
-            eventingComponent.RegisterForEvent("Events.PuzzlePieceMoved",
+            eventingComponent.RegisterForEvent(Events.PuzzlePieceMoved,
                 (object sender, EventArgs e) => this.GetService<SoundBank>().PlayCue("MoveTile"));
 
             screenManager = new ScreenManager(this);
