@@ -136,7 +136,7 @@ namespace PictureSlider
 			if (input == null)
 				throw new ArgumentNullException("input");
 
-            int playerIndex = ((int)ControllingPlayer.Value);
+            int playerIndex = (int)ControllingPlayer.Value;
 
 			KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
 			GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];
@@ -313,7 +313,7 @@ namespace PictureSlider
             // A lower count is better; a picture and division with no entry yet always takes the
             // current result.
             if (!playerData.BestMoves.ContainsKey(pictureIndex)
-                || pictureSlider.MoveCount < (int)playerData.BestMoves[pictureIndex])
+                || pictureSlider.MoveCount < playerData.BestMoves[pictureIndex])
             {
                 playerData.BestMoves[pictureIndex] = pictureSlider.MoveCount;
             }
@@ -327,7 +327,7 @@ namespace PictureSlider
             // The overall record also stores this player's name, which Draw shows under the
             // overall best.
             if (!highScoreData.BestMoves.ContainsKey(pictureIndex)
-                || pictureSlider.MoveCount < (int)highScoreData.BestMoves[pictureIndex])
+                || pictureSlider.MoveCount < highScoreData.BestMoves[pictureIndex])
             {
                 highScoreData.BestMoves[pictureIndex] = pictureSlider.MoveCount;
                 highScoreData.BestMoveNames[pictureIndex] = playerData.Name;

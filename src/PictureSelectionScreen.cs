@@ -198,7 +198,7 @@ namespace PictureSlider
 			this.TransitionOnTime = TimeSpan.FromSeconds(.5);
 			this.TransitionOffTime = TimeSpan.FromSeconds(.5);
 			// Gray at 220 alpha dims locked pictures while keeping them slightly see-through.
-			lockedThumbnailColor = new Color(Color.Gray, (byte)220);
+			lockedThumbnailColor = new Color(Color.Gray, 220);
 		    
 		    // When this screen shows, update the percentage complete labels
 		    TransitionOn += (sender, e) => 

@@ -103,7 +103,7 @@ namespace PictureSlider
             audioEngine = new AudioEngine(@"Content\Audio\PictureSlider.xgs");
             soundWaveBank = new WaveBank(audioEngine, @"Content\Audio\Sound Wave Bank.xwb");
             // The music bank is opened as a streaming bank, with offset 0 and packet size 16.
-            musicWaveBank = new WaveBank(audioEngine, @"Content\Audio\Music Wave Bank.xwb", 0, (short)16);
+            musicWaveBank = new WaveBank(audioEngine, @"Content\Audio\Music Wave Bank.xwb", 0, 16);
             soundBank = new SoundBank(audioEngine, @"Content\Audio\Sound Bank.xsb");
 
             // Screens and the event handlers above fetch the engine and sound bank through these
