@@ -270,9 +270,9 @@ namespace PictureSlider
         {
             State = SliderState.Spread;
         
-            // Moves the spread grid up and left by half of 10 pixels for each piece, e.g. 15
+            // Moves the spread grid up and left by half of GAP_SIZE for each piece, e.g. 15
             // pixels each way for 3 by 3, so the spread grid stays centred.
-            Vector2 spreadDrawOrigin = drawOrigin - ((10f * numPieces) / 2);
+            Vector2 spreadDrawOrigin = drawOrigin - ((PicturePiece.GAP_SIZE * numPieces) / 2);
 
             foreach (PicturePiece piece in pieceGrid)
             {
