@@ -16,7 +16,6 @@ namespace PictureSlider
 	/// </summary>
 	class GameplayScreen : GameScreen
 	{
-        Random random = new Random();
         HumanController humanController = new HumanController();
 
         ContentManager content;
@@ -138,7 +137,6 @@ namespace PictureSlider
 
             int playerIndex = (int)ControllingPlayer.Value;
 
-			KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
 			GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];
             // The stronger of the two triggers sets the hint strength; Draw shows the full picture
             // only above 0.25.

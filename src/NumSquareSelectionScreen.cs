@@ -204,7 +204,6 @@ namespace PictureSlider
 
             Rectangle title = ScreenManager.TitleSafeArea;
 
-            int titleLeft = ScreenManager.TitleSafeArea.Left;
             DrawTranslucentBackground(spriteBatch,
                 new Rectangle(title.Left, 80, 950, 550),
                 ScreenManager.BackgroundSquareColor);

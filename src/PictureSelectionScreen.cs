@@ -324,14 +324,6 @@ namespace PictureSlider
 				throw new ArgumentNullException("input");
 			
 			PlayerIndex playerIndex;
-			
-			// ControllingPlayer must have a value here; this screen assumes it was added for a
-			// specific player.
-			int playerIndexInt = (int)ControllingPlayer.Value;
-			
-			var keyboardState = input.CurrentKeyboardStates[playerIndexInt];
-			var gamePadState = input.CurrentGamePadStates[playerIndexInt];
-			var gamePadWasConnected = input.GamePadWasConnected[playerIndexInt];
 
 			// Ignore button presses, if not enough time has elapsed
 		    if(shiftTimeElapsed > 500)
