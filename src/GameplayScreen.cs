@@ -216,28 +216,28 @@ namespace PictureSlider
 
             const string movesString = "Current:\nPersonal Best:\nOverall Best";
 
-            float bestColumn = titleSafeArea.Left + 25;
-            float titleColumn = bestColumn + 300f;
+            float labelColumn = titleSafeArea.Left + 25;
+            float valueColumn = labelColumn + 300f;
 
 			float row = 160;
 
-            spriteBatch.DrawString(gameFont, "Time", new Vector2(bestColumn, row), color);
+            spriteBatch.DrawString(gameFont, "Time", new Vector2(labelColumn, row), color);
 
 			row += gameFont.LineSpacing;
 
-            spriteBatch.DrawString(gameFont, movesString, new Vector2(bestColumn, row), color);
+            spriteBatch.DrawString(gameFont, movesString, new Vector2(labelColumn, row), color);
 
             // The name of the overall best holder goes below the three labels, on the fourth line
             // of the block.
-            float personalBestRow = row + (gameFont.LineSpacing * 3);
-            spriteBatch.DrawString(gameFont, highScoreData.BestTimeNames.GetNameString(pictureIndex), new Vector2(bestColumn, personalBestRow), color);
+            float nameRow = row + (gameFont.LineSpacing * 3);
+            spriteBatch.DrawString(gameFont, highScoreData.BestTimeNames.GetNameString(pictureIndex), new Vector2(labelColumn, nameRow), color);
 
 			// Whole minutes come from TotalMinutes, so times of an hour or more show as e.g. 75:03
 			// rather than wrapping back to 15:03.
 			string timeTakenString = 
 				String.Format("{0,2:00}:{1,2:00}", Math.Floor(timeTaken.TotalMinutes), timeTaken.Seconds);
 
-			spriteBatch.DrawStringCentered(gameFont, timeTakenString, new Vector2(titleColumn,
+			spriteBatch.DrawStringCentered(gameFont, timeTakenString, new Vector2(valueColumn,
                 row), color);
 
             row += gameFont.LineSpacing;
@@ -246,7 +246,7 @@ namespace PictureSlider
                 gameFont,
                 spriteBatch,
                 pictureIndex,
-                new Vector2(titleColumn, row), color);
+                new Vector2(valueColumn, row), color);
 
             // Skips two lines, past the Overall Best label, to the holder's name on the fourth line:
             // the overall best is drawn beside it, as on the difficulty screen.
@@ -256,21 +256,21 @@ namespace PictureSlider
                 gameFont,
                 spriteBatch,
                 pictureIndex,
-                new Vector2(titleColumn, row), color);
+                new Vector2(valueColumn, row), color);
 
             row += 100;
 
-            spriteBatch.DrawString(gameFont, "Moves", new Vector2(bestColumn, row), color);
+            spriteBatch.DrawString(gameFont, "Moves", new Vector2(labelColumn, row), color);
 
             row += gameFont.LineSpacing;
 
-            spriteBatch.DrawString(gameFont, movesString, new Vector2(bestColumn, row), color);
+            spriteBatch.DrawString(gameFont, movesString, new Vector2(labelColumn, row), color);
 
-            personalBestRow = row + (gameFont.LineSpacing * 3);
+            nameRow = row + (gameFont.LineSpacing * 3);
             spriteBatch.DrawString(gameFont, highScoreData.BestMoveNames.GetNameString(pictureIndex),
-                new Vector2(bestColumn, personalBestRow), color);
+                new Vector2(labelColumn, nameRow), color);
 
-			spriteBatch.DrawStringCentered(gameFont, String.Format("{0}", pictureSlider.MoveCount), new Vector2(titleColumn,
+			spriteBatch.DrawStringCentered(gameFont, String.Format("{0}", pictureSlider.MoveCount), new Vector2(valueColumn,
 				row), color);
 
             row += gameFont.LineSpacing;
@@ -279,7 +279,7 @@ namespace PictureSlider
                 gameFont,
                 spriteBatch,
                 pictureIndex,
-                new Vector2(titleColumn, row), color);
+                new Vector2(valueColumn, row), color);
 
             row += gameFont.LineSpacing * 2;
 
@@ -287,7 +287,7 @@ namespace PictureSlider
                 gameFont,
                 spriteBatch,
                 pictureIndex,
-                new Vector2(titleColumn, row), color);
+                new Vector2(valueColumn, row), color);
 
             DrawControlsHelpBox(spriteBatch);
 
@@ -368,18 +368,18 @@ namespace PictureSlider
             // on without saving.
             if (PlayerData.CanLoadAndSaveData(ControllingPlayer.Value))
             {
-                SaveLoadScreen SavingScreen =
+                SaveLoadScreen savingScreen =
                     new SaveLoadScreen(SaveData,
 					                   "Saving",
 					                   "Please do not turn off the console.",
 					                   true);
                 // Waits for the saving screen to close before leaving, so the screens are not
                 // removed while saving is still under way.
-                SavingScreen.Exited += (sender, e) =>
+                savingScreen.Exited += (sender, e) =>
                 {
                     HandleExit(wantNewPuzzle);
                 };
-                ScreenManager.AddScreen(SavingScreen, ControllingPlayer);
+                ScreenManager.AddScreen(savingScreen, ControllingPlayer);
             }
             else
             {
