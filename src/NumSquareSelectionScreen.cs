@@ -202,10 +202,10 @@ namespace PictureSlider
 
             spriteBatch.Begin();
 
-            Rectangle title = ScreenManager.TitleSafeArea;
+            Rectangle titleSafeArea = ScreenManager.TitleSafeArea;
 
             DrawTranslucentBackground(spriteBatch,
-                new Rectangle(title.Left, 80, 950, 550),
+                new Rectangle(titleSafeArea.Left, 80, 950, 550),
                 ScreenManager.BackgroundSquareColor);
 
             DrawScreenTitle(spriteBatch);
@@ -213,7 +213,7 @@ namespace PictureSlider
             pictureSlider.Draw(spriteBatch, 1 - TransitionPosition);
 
             const string pbString = "Personal Best:\nOverall Best\n";
-            float nameLabelX = title.Left + 25;
+            float nameLabelX = titleSafeArea.Left + 25;
             float playerBestLabelX = nameLabelX+300;
             float y;
 
