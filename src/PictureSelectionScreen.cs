@@ -280,8 +280,8 @@ namespace PictureSlider
 							var result = Guide.EndShowMessageBox(ar);
 							// A null result (the guide dismissed without a choice) is treated as
 							// choosing the second button, "Continue Trial".
-							var @continue = result ?? 1;
-							if (@continue == 0)
+							var chosenButton = result ?? 1;
+							if (chosenButton == 0)
 							{
 								// Show the marketplace so the player can buy the game
                                 ScreenManager.AddScreen(new MarketplaceScreen(), ControllingPlayer);
@@ -586,8 +586,8 @@ namespace PictureSlider
 	    
 	    private void DrawPictureLoop()
 	    {
-	    	Vector2 flameSize = new Vector2(400, 400);
-	    	Vector2 minFlameSize = new Vector2(40, 40);
+	    	Vector2 thumbnailSize = new Vector2(400, 400);
+	    	Vector2 minThumbnailSize = new Vector2(40, 40);
 	    	var selectedPic = thumbnails[selectedPictureIndex];
             // BackToFront sorting is what makes the per-sprite layer depths below decide overlap
             // order.
@@ -596,13 +596,13 @@ namespace PictureSlider
             {
                 if (pic.Visible)
                 {
-                    // Calculate the scale of the image based on the distance to the center and return a flame size and color based on that
+                    // Calculate the scale of the image based on the distance to the center and return a thumbnail size and color based on that
                     float distX = Math.Abs(ScreenManager.ScreenCenter.X - pic.CurrentPosition.X);
                     // Size shrinks by half the horizontal distance from center: 200 px away gives
                     // 300x300, and anything 720 px or more away is clamped to 40x40.
-                    var finalFlameSize = Vector2.Max(flameSize - (new Vector2(distX) / 2), minFlameSize);
+                    var finalThumbnailSize = Vector2.Max(thumbnailSize - (new Vector2(distX) / 2), minThumbnailSize);
                     
-                	var screenSpaceBounds = Utility.RectangleFromVectors(pic.CurrentPosition, finalFlameSize);
+                	var screenSpaceBounds = Utility.RectangleFromVectors(pic.CurrentPosition, finalThumbnailSize);
                     		
                 	// Layer depth grows with distance from center, so under BackToFront sorting
                 	// the centered picture draws on top of its neighbours.
@@ -632,7 +632,7 @@ namespace PictureSlider
                             color, 
                             0, 
                             lockTextureCenter, 
-                            finalFlameSize.X / flameSize.X, 
+                            finalThumbnailSize.X / thumbnailSize.X, 
                             SpriteEffects.None, 
                             scaleFromCenter);
                     }
@@ -643,7 +643,7 @@ namespace PictureSlider
                         thumbnailSpriteBatch.DrawStringCentered(
                             ScreenManager.Font, 
                             pic.PercentCompleteString, 
-                            pic.CurrentPosition + new Vector2(0, finalFlameSize.Y / 2 + 10),
+                            pic.CurrentPosition + new Vector2(0, finalThumbnailSize.Y / 2 + 10),
                             color);
                     }
                 }
