@@ -109,7 +109,7 @@ namespace PictureSlider {
         /// gamertag.
         /// </summary>
         public static bool CanLoadAndSaveData(PlayerIndex playerIndex) {
-            return playerIndex.GetSignedInGamer() != null ? true : false;
+            return playerIndex.GetSignedInGamer() != null;
         }
 
         public static bool LoadPlayerData(Game game, StorageDevice device, PlayerIndex playerIndex) {

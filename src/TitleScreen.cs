@@ -112,7 +112,7 @@ namespace PictureSlider
 
                 // A player without a signed-in profile is asked about signing in first; the press
                 // is consumed, and they have to press again to go on.
-                if (!askedAboutSigningIn && ((newControllingPlayer).GetSignedInGamer() == null))
+                if (!askedAboutSigningIn && newControllingPlayer.GetSignedInGamer() == null)
                 {
                     AskAboutSigningIn();
                     return;
